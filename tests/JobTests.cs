@@ -81,6 +81,24 @@ public class JobTests
         Assert.True(options.isCurent);
     }
 
+    [Fact]
+    public void ClosingToTheTopPanelLeavesTheTopOpen()
+    {
+        StandInEngine.ClearScene();
+        Panel top = Menu("top", null);
+        Panel options = Menu("options", top);
+        Play(0.25f);
+        options.Open();
+        Play(0.25f);
+
+        Panel.CloseCurentPanel();
+        Assert.False(options.gameObject.activeSelf);
+        Assert.True(top.isCurent);
+        Assert.True(ButtonOn(top));
+        Panel.CloseCurentPanel();
+        Assert.True(top.gameObject.activeSelf);
+    }
+
     static void AssertAt(People walker, float x)
     {
         Assert.Equal(x, walker.transform.position.x, 3);

@@ -79,8 +79,8 @@ namespace game
 
         public void Open()
         {
-            // A child opens only over the current panel; Parent must be set or this throws.
-            if (!Parent.isCurent) return;
+            // A child opens only over the current panel; a panel with no Parent is the top.
+            if (!Parent || !Parent.isCurent) return;
 
             Parent.isChildIsActiv = true;
             gameObject.SetActive(true);
@@ -91,7 +91,8 @@ namespace game
 
         public void Close()
         {
-            if (!isCurent) return;
+            // The top panel, with no Parent, stays open.
+            if (!isCurent || !Parent) return;
 
             Parent.isChildIsActiv = false;
 
