@@ -143,6 +143,18 @@ public class JobTests
     }
 
     [Fact]
+    public void WalkerArrivesOnARoadAtHeightZero()
+    {
+        Point[] road = Road(2, 0f);
+        CWorker worker = Walker<CWorker>(road[0]);
+        Play(0.25f);
+        worker.moveTo(road[1]);
+        Play(2f);
+        Assert.True(worker.isArrived);
+        AssertAt(worker, 1f);
+    }
+
+    [Fact]
     public void WorkerHaltsInADangerZoneUntilThePointIsSafe()
     {
         Point[] road = Road(4);

@@ -224,9 +224,8 @@ namespace game
             }
             target.z += target.y * angle;
 
-            // Recurses until a target differs from the current position; on arrival that is
-            // usually reached through the arrival return.
-            if (target == transform.position)
+            // Recurses until a target differs from the current position, but not once arrived.
+            if (target == transform.position && !isArrived)
                 return getNextTarget();
 
             return target;
