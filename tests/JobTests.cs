@@ -257,6 +257,23 @@ public class JobTests
     }
 
     [Fact]
+    public void TowerTurnedOffAndOnKeepsOneFiringLoop()
+    {
+        Point[] road = Road(2);
+        CEnemy enemy = Walker<CEnemy>(road[0]);
+        enemy.health = 100f;
+        Tower tower = Tower(new Bounds(road[0].position, new Vector3(3f, 1f, 0f)), true);
+        // Turned off while the first bullet flies: that shot is dropped and the bullet hidden.
+        Play(0.5f);
+        tower.enable(false);
+        Assert.False(tower.bullet.GetComponent<SpriteRenderer>().enabled);
+        tower.enable(true);
+        // One loop: shots land at 1 s and 2.5 s, a shot every 1.5 s.
+        Play(3f);
+        Assert.Equal(98f, enemy.health);
+    }
+
+    [Fact]
     public void ShieldedWorkersAreNotShot()
     {
         Point[] road = Road(3);

@@ -25,6 +25,7 @@ namespace game
 
 		private delegate People search_delegate();
 		private search_delegate searchTarget;
+		private Coroutine fire_coroutine;
 
 		void Start ()
 		{
@@ -47,7 +48,7 @@ namespace game
 
 			if(tower_enabled)
 			{
-				StartCoroutine(fire());
+				fire_coroutine = StartCoroutine(fire());
 			}
 
             
@@ -62,11 +63,11 @@ namespace game
 
 			if(tower_enabled)
 			{
-				StartCoroutine(fire());
+				fire_coroutine = StartCoroutine(fire());
 			}else{
-				// StopCoroutine with a fresh enumerator does not match the running one; the loop
-				// ends only because it re-checks tower_enabled on its next pass.
-				StopCoroutine(fire());
+				// The running loop is stopped, so turning the tower on again starts only one.
+				StopCoroutine(fire_coroutine);
+				bullet.GetComponent<SpriteRenderer>().enabled = false;
 			}
 		}
 
