@@ -137,8 +137,7 @@ namespace UnityEngine
             time += seconds;
             frameCount++;
 
-            List<MonoBehaviour> behaviours = objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
+            List<MonoBehaviour> behaviours = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 if (behaviour.started || !behaviour) continue;
