@@ -204,6 +204,11 @@ public class JobTests
         }
         Assert.InRange(xs.Max(), 0.75f, 1f);
         Assert.InRange(xs.SkipWhile(x => x < 0.75f).Min(), 0f, 0.25f);
+
+        enemy.moveTo(road[0]);
+        Play(3f);
+        Assert.True(enemy.isArrived);
+        AssertAt(enemy, 0f);
     }
 
     [Fact]

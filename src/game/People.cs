@@ -186,6 +186,7 @@ namespace game
             isMoving = true;
             isArrived = false;
             peopleTarget = null;
+            isRandomMove = false;
             startShift = 0;
 
             // If the character already stands between road[0] and road[1], the first point is
@@ -452,7 +453,8 @@ namespace game
             }
             lastMove = StartCoroutine(move());
 
-            // Set after the coroutine starts; move() reads it only after its first yield.
+            // Set after the coroutine starts, as startMoving clears it; move() reads it only after
+            // its first yield.
             isRandomMove = true;
         }
 
