@@ -209,6 +209,14 @@ public class JobTests
         Play(3f);
         Assert.True(enemy.isArrived);
         AssertAt(enemy, 0f);
+
+        // Every neighbour dangerous: the wandering ends on the point.
+        road = Road(2);
+        road[1].isDanger = true;
+        CEnemy stuck = Walker<CEnemy>(road[0]);
+        Play(0.5f);
+        Assert.True(stuck.isArrived);
+        AssertAt(stuck, 0f);
     }
 
     [Fact]

@@ -270,7 +270,7 @@ namespace game
         private Vector3 NextTargetRandom()
         {
             // In random mode road holds one element, the current point, replaced at each step by a
-            // random safe child; no safe child throws.
+            // random safe child; with no safe child the walk ends on the current point.
             Point currentPoint = road[0];
             if (road[0] != null)
                 lastRoadPoint = road[0];
@@ -282,6 +282,13 @@ namespace game
                 {
                     safe_points.Add(currentPoint.childs[i]);
                 }
+            }
+
+            if (safe_points.Count == 0)
+            {
+                isMoving = false;
+                isArrived = true;
+                return currentPoint.position;
             }
 
             Point next_point = safe_points[Random.Range(0, safe_points.Count)];
