@@ -188,6 +188,17 @@ public class JobTests
         Play(5f);
         AssertAt(leader, 3f);
         AssertAt(follower, 3f);
+
+        // A leader on a road that cannot be reached: the follower stays where it is.
+        Point[] island = { Make<Point>("i0", new Vector3(9f, 9f, 0f), CWaypoins.Instance.transform), Make<Point>("i1", new Vector3(10f, 9f, 0f), CWaypoins.Instance.transform) };
+        island[0].childs.Add(island[1]);
+        CWorker far = Walker<CWorker>(island[0]);
+        Play(0.25f);
+        far.moveTo(island[1]);
+        follower.FollowTo(far);
+        Play(0.5f);
+        Assert.True(follower.isArrived);
+        AssertAt(follower, 3f);
     }
 
     [Fact]

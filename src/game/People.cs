@@ -425,7 +425,7 @@ namespace game
                 {
                     // When already at the target's current point, aims one step behind it to avoid
                     // stacking on the same point.
-                    if (road[currentRoadIndex] == peopleTarget.road[target_road_index] && target_road_index != 0)
+                    if (currentRoadIndex >= 0 && road[currentRoadIndex] == peopleTarget.road[target_road_index] && target_road_index != 0)
                     {
                         to = peopleTarget.road[target_road_index - 1];
                     }
