@@ -140,6 +140,16 @@ public class JobTests
         worker.ForceStop(false);
         Play(3f);
         AssertAt(worker, 3f);
+
+        // With no road to the point, moveMaxTo stops the walk where it is.
+        Point island = Make<Point>("island", new Vector3(9f, 9f, 0f), CWaypoins.Instance.transform);
+        worker.moveTo(road[0]);
+        Play(0.75f);
+        worker.moveMaxTo(island);
+        float cut_at = worker.transform.position.x;
+        Play(1f);
+        AssertAt(worker, cut_at);
+        Assert.True(worker.isArrived);
     }
 
     [Fact]

@@ -368,6 +368,10 @@ namespace game
 
             if (road.Count <= 0)
             {
+                if (lastMove != null)
+                    StopCoroutine(lastMove);
+                isMoving = false;
+                isArrived = true;
                 Arrived();
                 
                 return;
