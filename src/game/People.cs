@@ -366,20 +366,18 @@ namespace game
             StopCoroutine("move");
             StopCoroutine("moveDirectlyTo");
 
+            if (lastMove != null)
+            {
+                StopCoroutine(lastMove);
+            }
+
             if (road.Count <= 0)
             {
-                if (lastMove != null)
-                    StopCoroutine(lastMove);
                 isMoving = false;
                 isArrived = true;
                 Arrived();
                 
                 return;
-            }
-
-            if (lastMove != null)
-            {
-                StopCoroutine(lastMove);
             }
 
 
