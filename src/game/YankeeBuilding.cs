@@ -86,7 +86,7 @@ namespace game
         {
             // The worker is re-read every frame, so a worker assigned elsewhere is picked up
             // without a button press.
-            worker = (CWorker)uni_object.getFirstWorker();
+            worker = uni_object.getFirstWorker();
             if (worker)
             {
                 if (uni_object.config.current_stage == 1)
@@ -131,7 +131,7 @@ namespace game
 
         public void addProductToQueue()
         {
-            CWorker helper_worker = (CWorker)helper_object.getFirstWorker();
+            CWorker helper_worker = helper_object.getFirstWorker();
             if (helper_worker)
             {
                 // The bag is emptied even when it holds none of this resource.
