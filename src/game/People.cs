@@ -39,7 +39,7 @@ namespace game
         private int currentRoadIndex = -1;
 
         [System.NonSerialized]
-        protected bool ei = false;
+        protected bool isIgnoreColliders = false;
 
         private bool isRandomMove = false;
         private CUniversalObject currentProblemObject;
@@ -158,7 +158,7 @@ namespace game
             yield return null;
             while (moveTime > Time.deltaTime)
             {
-                if (!ei)
+                if (!isIgnoreColliders)
                     searchColliders();
 
                 moveTime -= Time.deltaTime;
