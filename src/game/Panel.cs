@@ -51,7 +51,7 @@ namespace game
 
         private void Start()
         {
-            bool AllPanelsAreNull = false;
+            bool anyPanelIsNull = false;
 
             isChildIsActiv = false;
 
@@ -61,11 +61,11 @@ namespace game
             {
                 if (panel ) continue;
 
-                AllPanelsAreNull = true;
+                anyPanelIsNull = true;
                 break;
             }
 
-            if (AllPanelsAreNull) AllPanels.Clear();
+            if (anyPanelIsNull) AllPanels.Clear();
 
             AllPanels.Add(this);
             if (ButtonHolder)
