@@ -450,9 +450,8 @@ namespace game
 
         protected void RandomMove()
         {
-            Point last = lastRoadPoint;
             road.Clear();
-            road.Add(last);
+            road.Add(lastRoadPoint);
             StopCoroutine("move");
             StopCoroutine("moveDirectlyTo");
 
